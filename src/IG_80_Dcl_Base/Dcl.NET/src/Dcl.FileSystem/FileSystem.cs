@@ -1870,7 +1870,7 @@ namespace DRAVEVIO.Robotics.Dcl
                         {
                             fi = (RobFileInfoEx)Marshal.PtrToStructure(fileInfoPointer, fi.GetType());
                             string name = Marshal.PtrToStringUni(fi.Name);
-                            fileInfoEx = new DclFileInfoEx(name, this._currentDirectory.ToString(), fi.Type, fi.Attributes);
+                            fileInfoEx = new DclFileInfoEx(name, fileInfo.Path, fi.Type, fi.Attributes);
                             fileInfoEx.LastAccessTime = new DateTime((int)fi.LastAccessTime.Year,
                                                                         (int)fi.LastAccessTime.Month,
                                                                         (int)fi.LastAccessTime.Day,
@@ -1899,7 +1899,7 @@ namespace DRAVEVIO.Robotics.Dcl
 				}
 				else
 				{
-					string path = fileInfo.Path.Substring(4);
+					string path = fileInfo.Path;
 					System.IO.DirectoryInfo di = new DirectoryInfo(path);
 					if(di.Exists)
 					{
@@ -2188,7 +2188,7 @@ namespace DRAVEVIO.Robotics.Dcl
                 IntPtr retVal;
                 if ((hRes = AdtHandleEnvironmentVariable(_clientId, path, out retVal)) >= 0)
                 {
-                    if (retVal.ToInt32() != 0)
+                    if (retVal != IntPtr.Zero)
                     {
                         t = Marshal.PtrToStringUni(retVal);
                         AdtFreeString(retVal);
