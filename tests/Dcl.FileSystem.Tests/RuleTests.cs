@@ -123,8 +123,11 @@ namespace DRAVEVIO.Robotics.Dcl.Tests
 					fileSystem.CopyFile("HOME:/usb/c.txt", usb + "/out/c.txt");
 					fileSystem.SaveFile("HOME:/usb/c.txt", usb + "/out/s.txt");
 					fileSystem.CopyDirectory(usb + "/disk", usb + "/copy");
+					fileSystem.CopyDirectory("HOME:/usb", usb + "/fromctrl");
+					fileSystem.RenameFile(usb + "/copy/u.txt", usb + "/copy/w.txt");
 					Assert.Equal(new[] { "c.txt", "s.txt", "u2.txt" }, Directory.GetFiles(usb + "/out").Select(Path.GetFileName).OrderBy(n => n));
-					Assert.Equal("usb", File.ReadAllText(usb + "/copy/u.txt"));
+					Assert.Equal("usb", File.ReadAllText(usb + "/copy/w.txt"));
+					Assert.Equal("ctrl", File.ReadAllText(usb + "/fromctrl/c.txt"));
 
 					fileSystem.CopyFile(usb + "/disk/u.txt", "HOME:/usb/u.txt");
 					fileSystem.SaveFile(usb + "/disk/u.txt", "HOME:/usb/v.txt");
