@@ -258,6 +258,20 @@ static char *ResolveController(Client *c, const char16 *path)
 	return local;
 }
 
+/* The client and the local path of a controller path; NULL, with the code, when either is missing. */
+static char *Resolve(int client, const char16 *path, Client **c, int *code)
+{
+	*c = GetClient(client);
+	if (!*c)
+	{
+		*code = Fail(NULL, TARGET_NOT_AVAILABLE, "Not connected");
+		return NULL;
+	}
+	char *local = ResolveController(*c, path);
+	*code = local ? 0 : ERR_NO_SUCH_DEVICE;
+	return local;
+}
+
 static int IsDirectory(const char *path)
 {
 	struct stat st;
@@ -304,16 +318,15 @@ static int CompareNames(const void *a, const void *b)
 /* Lists a folder, or the names in its folder that match the last part of the path. */
 static int SearchItems(int client, const char16 *path, int details, void **result, int *noOfItems, int *size)
 {
-	Client *c = GetClient(client);
-	if (!c)
-		return Fail(NULL, TARGET_NOT_AVAILABLE, "Not connected");
+	Client *c;
+	int code;
+	char *folder = Resolve(client, path, &c, &code);
+	if (!folder)
+		return code;
 	char *text = ToUtf8(path);
 	size_t textLength = strlen(text);
 	int wholeFolder = textLength == 0 || strchr("/\\:", text[textLength - 1]) != NULL;
 	free(text);
-	char *folder = ResolveController(c, path);
-	if (!folder)
-		return ERR_NO_SUCH_DEVICE;
 	const char *pattern = NULL;
 	char *slash = strrchr(folder, '/');
 	if (!wholeFolder && (strpbrk(slash + 1, "*?") || !IsDirectory(folder)))
@@ -324,7 +337,7 @@ static int SearchItems(int client, const char16 *path, int details, void **resul
 	DIR *dir = opendir(folder);
 	if (!dir)
 	{
-		int code = Fail(c, PATH_NOT_FOUND, "Path not found: '%s'", folder);
+		code = Fail(c, PATH_NOT_FOUND, "Path not found: '%s'", folder);
 		free(folder);
 		return code;
 	}
@@ -349,7 +362,6 @@ static int SearchItems(int client, const char16 *path, int details, void **resul
 	}
 	closedir(dir);
 	qsort(names + first, count - first, sizeof(char *), CompareNames);
-	int code = 0;
 	if (count == 0)
 	{
 		code = Fail(c, FILE_NOT_FOUND, "No file matches '%s' in '%s'", pattern, folder);
@@ -552,17 +564,13 @@ int SearchWithDetails(int client, const char16 *path, void **result, int *noOfIt
 
 int GetFileInfo(int client, const char16 *path, RobFileInfoEx **info, int *size)
 {
-	Client *c = GetClient(client);
-	if (!c)
-		return Fail(NULL, TARGET_NOT_AVAILABLE, "Not connected");
-	char *local = ResolveController(c, path);
-	if (!local)
-		return ERR_NO_SUCH_DEVICE;
+	Client *c;
+	int code;
+	char *local = Resolve(client, path, &c, &code);
 	struct stat st;
-	int code = 0;
-	if (stat(local, &st) != 0)
+	if (local && stat(local, &st) != 0)
 		code = FailErrno(c, "Cannot find", local);
-	else
+	else if (local)
 	{
 		const char *name = strrchr(local, '/') + 1;
 		char *block = calloc(1, sizeof(RobFileInfoEx) + PutUtf16(NULL, name) * sizeof(char16));
@@ -591,29 +599,23 @@ int DirectoryExists(int client, const char16 *path, int32_t *bExist)
 
 int CreateDir(int client, const char16 *path)
 {
-	Client *c = GetClient(client);
-	if (!c)
-		return Fail(NULL, TARGET_NOT_AVAILABLE, "Not connected");
-	char *local = ResolveController(c, path);
-	if (!local)
-		return ERR_NO_SUCH_DEVICE;
-	int code = mkdir(local, 0777) == 0 ? 0 : FailErrno(c, "Cannot create directory", local);
+	Client *c;
+	int code;
+	char *local = Resolve(client, path, &c, &code);
+	if (local && mkdir(local, 0777) != 0)
+		code = FailErrno(c, "Cannot create directory", local);
 	free(local);
 	return code;
 }
 
 int RemoveDir(int client, const char16 *path, int recursive)
 {
-	Client *c = GetClient(client);
-	if (!c)
-		return Fail(NULL, TARGET_NOT_AVAILABLE, "Not connected");
-	char *local = ResolveController(c, path);
-	if (!local)
-		return ERR_NO_SUCH_DEVICE;
-	int code = 0;
-	if (!IsDirectory(local))
+	Client *c;
+	int code;
+	char *local = Resolve(client, path, &c, &code);
+	if (local && !IsDirectory(local))
 		code = Fail(c, PATH_NOT_FOUND, "No directory '%s'", local);
-	else if ((recursive ? nftw(local, RemoveEntry, 16, FTW_DEPTH | FTW_PHYS) : rmdir(local)) != 0)
+	else if (local && (recursive ? nftw(local, RemoveEntry, 16, FTW_DEPTH | FTW_PHYS) : rmdir(local)) != 0)
 		code = FailErrno(c, "Cannot remove directory", local);
 	free(local);
 	return code;
@@ -621,13 +623,11 @@ int RemoveDir(int client, const char16 *path, int recursive)
 
 int DelFile(int client, const char16 *path)
 {
-	Client *c = GetClient(client);
-	if (!c)
-		return Fail(NULL, TARGET_NOT_AVAILABLE, "Not connected");
-	char *local = ResolveController(c, path);
-	if (!local)
-		return ERR_NO_SUCH_DEVICE;
-	int code = unlink(local) == 0 ? 0 : FailErrno(c, "Cannot remove file", local);
+	Client *c;
+	int code;
+	char *local = Resolve(client, path, &c, &code);
+	if (local && unlink(local) != 0)
+		code = FailErrno(c, "Cannot remove file", local);
 	free(local);
 	return code;
 }
