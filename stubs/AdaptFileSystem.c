@@ -523,14 +523,14 @@ int HandleEnvironmentVariable(int client, const char16 *path, char16 **result)
 	int code = 0;
 	while (*p && code == 0)
 	{
-		const char *end = *p == '(' ? strstr(p, "$)") : NULL;
-		if (!end)
+		size_t length = *p == '(' ? strspn(p + 1, "ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz0123456789_") : 0;
+		if (length == 0 || strncmp(p + 1 + length, "$)", 2) != 0)
 		{
 			*o++ = *p++;
 			continue;
 		}
 		char name[64];
-		snprintf(name, sizeof(name), "%.*s", (int)(end - p - 1), p + 1);
+		snprintf(name, sizeof(name), "%.*s", (int)length, p + 1);
 		char *folder = malloc(strlen(c->root) + strlen(name) + 2);
 		sprintf(folder, "%s/%s", c->root, name);
 		int isKnown = strcmp(name, "HOME") == 0 || strcmp(name, "SYSTEM") == 0
@@ -542,7 +542,7 @@ int HandleEnvironmentVariable(int client, const char16 *path, char16 **result)
 		else
 			o += sprintf(o, "%s:/", name);
 		free(folder);
-		p = end + 2;
+		p += length + 3;
 	}
 	*o = 0;
 	if (code == 0)
