@@ -278,6 +278,56 @@ static int IsDirectory(const char *path)
 	return stat(path, &st) == 0 && S_ISDIR(st.st_mode);
 }
 
+static char *JoinPath(const char *folder, const char *name)
+{
+	char *path = malloc(strlen(folder) + strlen(name) + 2);
+	sprintf(path, "%s/%s", folder, name);
+	return path;
+}
+
+static int CompareNames(const void *a, const void *b)
+{
+	return strcmp(*(char *const *)a, *(char *const *)b);
+}
+
+/* The sorted names in a folder that match pattern (all when NULL), after "." and ".." when withDots; NULL if the folder can't be read. */
+static char **ReadNames(const char *folder, const char *pattern, int withDots, size_t *count)
+{
+	DIR *dir = opendir(folder);
+	if (!dir)
+		return NULL;
+	size_t capacity = 16;
+	char **names = malloc(capacity * sizeof(char *));
+	*count = 0;
+	if (withDots)
+	{
+		names[(*count)++] = strdup(".");
+		names[(*count)++] = strdup("..");
+	}
+	size_t first = *count;
+	struct dirent *entry;
+	while ((entry = readdir(dir)) != NULL)
+	{
+		if (strcmp(entry->d_name, ".") == 0 || strcmp(entry->d_name, "..") == 0)
+			continue;
+		if (pattern && fnmatch(pattern, entry->d_name, FNM_CASEFOLD) != 0)
+			continue;
+		if (*count == capacity)
+			names = realloc(names, (capacity *= 2) * sizeof(char *));
+		names[(*count)++] = strdup(entry->d_name);
+	}
+	closedir(dir);
+	qsort(names + first, *count - first, sizeof(char *), CompareNames);
+	return names;
+}
+
+static void FreeNames(char **names, size_t count)
+{
+	for (size_t i = 0; i < count; i++)
+		free(names[i]);
+	free(names);
+}
+
 /* ---- file information ---- */
 
 static RobFileTime ToRobTime(struct timespec ts)
@@ -310,11 +360,6 @@ static void FillInfo(void *item, int details, const char *path, const char *name
 	}
 }
 
-static int CompareNames(const void *a, const void *b)
-{
-	return strcmp(*(char *const *)a, *(char *const *)b);
-}
-
 /* Lists a folder, or the names in its folder that match the last part of the path. */
 static int SearchItems(int client, const char16 *path, int details, void **result, int *noOfItems, int *size)
 {
@@ -334,34 +379,14 @@ static int SearchItems(int client, const char16 *path, int details, void **resul
 		*slash = 0;
 		pattern = strcmp(slash + 1, "*.*") == 0 ? "*" : slash + 1;
 	}
-	DIR *dir = opendir(folder);
-	if (!dir)
+	size_t count;
+	char **names = ReadNames(folder, pattern, pattern == NULL, &count);
+	if (!names)
 	{
 		code = Fail(c, PATH_NOT_FOUND, "Path not found: '%s'", folder);
 		free(folder);
 		return code;
 	}
-	size_t count = 0, capacity = 16;
-	char **names = malloc(capacity * sizeof(char *));
-	if (!pattern)
-	{
-		names[count++] = strdup(".");
-		names[count++] = strdup("..");
-	}
-	size_t first = count;
-	struct dirent *entry;
-	while ((entry = readdir(dir)) != NULL)
-	{
-		if (strcmp(entry->d_name, ".") == 0 || strcmp(entry->d_name, "..") == 0)
-			continue;
-		if (pattern && fnmatch(pattern, entry->d_name, FNM_CASEFOLD) != 0)
-			continue;
-		if (count == capacity)
-			names = realloc(names, (capacity *= 2) * sizeof(char *));
-		names[count++] = strdup(entry->d_name);
-	}
-	closedir(dir);
-	qsort(names + first, count - first, sizeof(char *), CompareNames);
 	if (count == 0)
 	{
 		code = Fail(c, FILE_NOT_FOUND, "No file matches '%s' in '%s'", pattern, folder);
@@ -376,8 +401,7 @@ static int SearchItems(int client, const char16 *path, int details, void **resul
 		char16 *nameText = (char16 *)(block + count * stride);
 		for (size_t i = 0; i < count; i++)
 		{
-			char *full = malloc(strlen(folder) + strlen(names[i]) + 2);
-			sprintf(full, "%s/%s", folder, names[i]);
+			char *full = JoinPath(folder, names[i]);
 			PutUtf16(nameText, names[i]);
 			FillInfo(block + i * stride, details, full, names[i], nameText);
 			nameText += PutUtf16(NULL, names[i]);
@@ -387,9 +411,7 @@ static int SearchItems(int client, const char16 *path, int details, void **resul
 		*noOfItems = (int)count;
 		*size = (int)stride;
 	}
-	for (size_t i = 0; i < count; i++)
-		free(names[i]);
-	free(names);
+	FreeNames(names, count);
 	free(folder);
 	return code;
 }
@@ -426,26 +448,22 @@ static int CopyLocalFile(Client *c, const char *src, const char *dest)
 
 static int CopyLocalTree(Client *c, const char *src, const char *dest)
 {
-	DIR *dir = opendir(src);
-	if (!dir)
+	size_t count;
+	char **names = ReadNames(src, NULL, 0, &count);
+	if (!names)
 		return Fail(c, PATH_NOT_FOUND, "Path not found: '%s'", src);
 	int code = 0;
 	if (mkdir(dest, 0777) != 0 && errno != EEXIST)
 		code = FailErrno(c, "Cannot create", dest);
-	struct dirent *entry;
-	while (code == 0 && (entry = readdir(dir)) != NULL)
+	for (size_t i = 0; code == 0 && i < count; i++)
 	{
-		if (strcmp(entry->d_name, ".") == 0 || strcmp(entry->d_name, "..") == 0)
-			continue;
-		char *from = malloc(strlen(src) + strlen(entry->d_name) + 2);
-		char *to = malloc(strlen(dest) + strlen(entry->d_name) + 2);
-		sprintf(from, "%s/%s", src, entry->d_name);
-		sprintf(to, "%s/%s", dest, entry->d_name);
+		char *from = JoinPath(src, names[i]);
+		char *to = JoinPath(dest, names[i]);
 		code = IsDirectory(from) ? CopyLocalTree(c, from, to) : CopyLocalFile(c, from, to);
 		free(from);
 		free(to);
 	}
-	closedir(dir);
+	FreeNames(names, count);
 	return code;
 }
 
@@ -531,8 +549,7 @@ int HandleEnvironmentVariable(int client, const char16 *path, char16 **result)
 		}
 		char name[64];
 		snprintf(name, sizeof(name), "%.*s", (int)length, p + 1);
-		char *folder = malloc(strlen(c->root) + strlen(name) + 2);
-		sprintf(folder, "%s/%s", c->root, name);
+		char *folder = JoinPath(c->root, name);
 		int isKnown = strcmp(name, "HOME") == 0 || strcmp(name, "SYSTEM") == 0
 			|| strcmp(name, "RELEASE") == 0 || strcmp(name, "INTERNAL") == 0;
 		if (!isKnown || !IsDirectory(folder))
@@ -698,28 +715,24 @@ int GetStorageDevices(int client, RobStorageDeviceInfo **result, int *noOfItems,
 	Client *c = GetClient(client);
 	if (!c)
 		return Fail(NULL, TARGET_NOT_AVAILABLE, "Not connected");
-	DIR *dir = opendir(c->root);
-	if (!dir)
+	size_t entries, count = 0, strings = 0;
+	char **names = ReadNames(c->root, NULL, 0, &entries);
+	if (!names)
 		return FailErrno(c, "Cannot read", c->root);
-	size_t count = 0, capacity = 16, strings = 0;
-	char **names = malloc(capacity * sizeof(char *));
-	struct dirent *entry;
-	while ((entry = readdir(dir)) != NULL)
+	for (size_t i = 0; i < entries; i++)
 	{
-		char *path = malloc(strlen(c->root) + strlen(entry->d_name) + 2);
-		sprintf(path, "%s/%s", c->root, entry->d_name);
-		if (entry->d_name[0] != '.' && IsDirectory(path))
+		/* keep the folders, named "NAME:" */
+		char *path = JoinPath(c->root, names[i]);
+		if (names[i][0] != '.' && IsDirectory(path))
 		{
-			if (count == capacity)
-				names = realloc(names, (capacity *= 2) * sizeof(char *));
-			names[count] = malloc(strlen(entry->d_name) + 2);
-			sprintf(names[count], "%s:", entry->d_name);
+			names[count] = realloc(names[i], strlen(names[i]) + 2);
+			strcat(names[count], ":");
 			strings += PutUtf16(NULL, names[count++]);
 		}
+		else
+			free(names[i]);
 		free(path);
 	}
-	closedir(dir);
-	qsort(names, count, sizeof(char *), CompareNames);
 	char *block = calloc(1, count * sizeof(RobStorageDeviceInfo) + strings * sizeof(char16));
 	char16 *nameText = (char16 *)(block + count * sizeof(RobStorageDeviceInfo));
 	for (size_t i = 0; i < count; i++)
