@@ -69,6 +69,9 @@ namespace DRAVEVIO.Robotics.Dcl.Tests
 				fileSystem.GetFilesEx("HOME:/list/", out files);
 				Assert.Equal(new[] { ".", "..", "B.mod", "a.txt", "sub" }, files.Select(f => f.Name));
 				Assert.All(files, f => Assert.Equal("HOME:/list/", f.Path));
+
+				fileSystem.GetFilesEx("HOME:", out files);
+				Assert.Equal("HOME:/list", files.Single(f => f.Name == "list").FullName);
 			}
 		}
 
@@ -108,6 +111,8 @@ namespace DRAVEVIO.Robotics.Dcl.Tests
 		public void AskWhatExists()
 		{
 			Write("HOME/exist/f.txt", "f");
+			Directory.CreateDirectory(Path.Combine(Root, "HOME", "exist", "F.TXT"));
+			Directory.CreateDirectory(Path.Combine(Root, "pc"));
 			using (FileSystem fileSystem = Connect())
 			{
 				Assert.True(fileSystem.FileExists("HOME:/exist/f.txt"));
@@ -121,6 +126,7 @@ namespace DRAVEVIO.Robotics.Dcl.Tests
 				Assert.False(fileSystem.DirectoryExists("HOME:/missing"));
 				Assert.True(fileSystem.DirectoryExists("HOME:"));
 				Assert.False(fileSystem.DirectoryExists("NONE:"));
+				Directory.Delete(Path.Combine(Root, "pc"));
 				Assert.Equal("HOME:/exist/", fileSystem.CurrentDirectory);
 				Assert.Equal("SYSTEM:", fileSystem.SystemStorageDevice);
 			}

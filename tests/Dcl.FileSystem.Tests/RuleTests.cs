@@ -122,6 +122,8 @@ namespace DRAVEVIO.Robotics.Dcl.Tests
 					fileSystem.CopyFile(usb + "/disk/u.txt", usb + "/out/u2.txt");
 					fileSystem.CopyFile("HOME:/usb/c.txt", usb + "/out/c.txt");
 					fileSystem.SaveFile("HOME:/usb/c.txt", usb + "/out/s.txt");
+					fileSystem.SaveFile("ctrl:HOME:/usb/c.txt", usb + "/out/s.txt");
+					Assert.False(File.Exists("/Temp/save.ext"));
 					fileSystem.CopyDirectory(usb + "/disk", usb + "/copy");
 					fileSystem.CopyDirectory("HOME:/usb", usb + "/fromctrl");
 					fileSystem.RenameFile(usb + "/copy/u.txt", usb + "/copy/w.txt");
@@ -135,6 +137,8 @@ namespace DRAVEVIO.Robotics.Dcl.Tests
 					Assert.Equal("usb", File.ReadAllText(Path.Combine(Root, "HOME", "usb", "v.txt")));
 					Assert.Equal("usb", File.ReadAllText(Path.Combine(Root, "HOME", "usb", "disk", "u.txt")));
 					Assert.True(File.Exists(Path.Combine(Root, "HOME", "usb", "u.txt")));
+					Assert.Equal((int)ReturnCodeRobAPI.FILE_NOT_FOUND, CodeOf(() => fileSystem.GetFileUsingPath(usb + "/disk/none.txt", "HOME:/usb/none.txt")));
+					Assert.Equal((int)ReturnCodeRobAPI.FILE_NOT_FOUND, CodeOf(() => fileSystem.GetFile("none.txt", "none.txt")));
 
 					fileSystem.RemoveFile(usb + "/out/u2.txt");
 					Assert.False(File.Exists(usb + "/out/u2.txt"));

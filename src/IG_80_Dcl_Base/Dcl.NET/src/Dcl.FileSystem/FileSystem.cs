@@ -364,6 +364,7 @@ namespace DRAVEVIO.Robotics.Dcl
                                 {
                                     found = true;
                                 }
+                                nextItem = NextItem(nextItem, itemOffset);
                             }
                         }
                         if (itemsAvailable > 0)
@@ -557,12 +558,12 @@ namespace DRAVEVIO.Robotics.Dcl
 					string storageDevice = name.ToLower();
 					foreach(StorageDeviceInfo di in storageDevices)
 					{
-						if(di.Name.TrimEnd('/').ToLower() == "pc:" && di.Show == true)
+						if(storageDevice == "pc:" && di.Name.TrimEnd('/').ToLower() == "pc:" && di.Show == true)
 						{
 							retVal = true;
 							break;
 						}
-						if(di.Name.TrimEnd('/').ToLower() == "pc:" && di.Show == false)
+						if(storageDevice == "pc:" && di.Name.TrimEnd('/').ToLower() == "pc:" && di.Show == false)
 						{
 							retVal = false;
 							break;
@@ -871,7 +872,7 @@ namespace DRAVEVIO.Robotics.Dcl
 					}
 					else
 					{
-						AdtPutFile(_clientId, srcPath, destPath);
+						hRes = AdtPutFile(_clientId, srcPath, destPath);
 					}
 				}
 	
@@ -931,7 +932,7 @@ namespace DRAVEVIO.Robotics.Dcl
 					}
 					else
 					{
-						AdtPutFile(_clientId, src, dest);
+						hRes = AdtPutFile(_clientId, src, dest);
 					}
 				}
 	
@@ -1016,7 +1017,7 @@ namespace DRAVEVIO.Robotics.Dcl
 							hRes = AdtGetFile(_clientId, srcPath, temp);
 							if(hRes >= 0)
 							{
-								File.Move(temp, destPath);
+								File.Move(temp, destPath, true);
 								File.Delete(temp);
 							}
 						}
@@ -1616,7 +1617,7 @@ namespace DRAVEVIO.Robotics.Dcl
                                 string dirPath = this._currentDirectory.ToString();
                                 if (filter != string.Empty && filter == path)
                                 {
-                                    int sepPos = path.LastIndexOf('/');
+                                    int sepPos = Math.Max(path.LastIndexOf('/'), 0);
                                     string lastPart = path.Substring(sepPos, path.Length - sepPos);
                                     if (lastPart.IndexOf('.') >= 0 || lastPart.IndexOf('*') >= 0)
                                     {
