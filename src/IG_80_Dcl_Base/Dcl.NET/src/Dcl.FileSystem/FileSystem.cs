@@ -970,7 +970,7 @@ namespace DRAVEVIO.Robotics.Dcl
 			{
 				ReturnCodeRobAPI[] expectedErrors = new ReturnCodeRobAPI[]{ReturnCodeRobAPI.ERR_PATH_ACCESS_VIOLATION
 																		  };
-				ExceptionHelp.GenerateException(this, "SaveFile", (ReturnCodeRobAPI)ReturnCodeRobAPI.ERR_PATH_ACCESS_VIOLATION, expectedErrors, "Save file call while warmstarting");
+				ExceptionHelp.GenerateException(this, "SaveFile", ReturnCodeRobAPI.ERR_PATH_ACCESS_VIOLATION, expectedErrors, "Save file call while warmstarting");
 			}
 			try
 			{
@@ -1077,7 +1077,7 @@ namespace DRAVEVIO.Robotics.Dcl
 			{
 				ReturnCodeRobAPI[] expectedErrors = new ReturnCodeRobAPI[]{ReturnCodeRobAPI.ERR_PATH_ACCESS_VIOLATION
 																		  };
-				ExceptionHelp.GenerateException(this, "RenameFile", (ReturnCodeRobAPI)ReturnCodeRobAPI.ERR_PATH_ACCESS_VIOLATION, expectedErrors, "RenameFile call while warmstarting");
+				ExceptionHelp.GenerateException(this, "RenameFile", ReturnCodeRobAPI.ERR_PATH_ACCESS_VIOLATION, expectedErrors, "RenameFile call while warmstarting");
 			}
 			try
 			{
@@ -1138,7 +1138,7 @@ namespace DRAVEVIO.Robotics.Dcl
 			{
 				ReturnCodeRobAPI[] expectedErrors = new ReturnCodeRobAPI[]{ReturnCodeRobAPI.ERR_PATH_ACCESS_VIOLATION
 																		  };
-				ExceptionHelp.GenerateException(this, "CopyFile", (ReturnCodeRobAPI)ReturnCodeRobAPI.ERR_PATH_ACCESS_VIOLATION, expectedErrors, "CopyFile call while warmstarting");
+				ExceptionHelp.GenerateException(this, "CopyFile", ReturnCodeRobAPI.ERR_PATH_ACCESS_VIOLATION, expectedErrors, "CopyFile call while warmstarting");
 			}
 			try
 			{
@@ -1240,7 +1240,7 @@ namespace DRAVEVIO.Robotics.Dcl
 			{
 				ReturnCodeRobAPI[] expectedErrors = new ReturnCodeRobAPI[]{ReturnCodeRobAPI.ERR_PATH_ACCESS_VIOLATION
 																		  };
-				ExceptionHelp.GenerateException(this, "CopyDirectory", (ReturnCodeRobAPI)ReturnCodeRobAPI.ERR_PATH_ACCESS_VIOLATION, expectedErrors, "CopyDirectory call while warmstarting");
+				ExceptionHelp.GenerateException(this, "CopyDirectory", ReturnCodeRobAPI.ERR_PATH_ACCESS_VIOLATION, expectedErrors, "CopyDirectory call while warmstarting");
 			}
 			try
 			{
@@ -1496,7 +1496,7 @@ namespace DRAVEVIO.Robotics.Dcl
 					{
 						ReturnCodeRobAPI[] expectedErrors = new ReturnCodeRobAPI[]{ReturnCodeRobAPI.ERR_PATH_ACCESS_VIOLATION
 																		  };
-						ExceptionHelp.GenerateException(this, "GetFiles", (ReturnCodeRobAPI)ReturnCodeRobAPI.ERR_PATH_ACCESS_VIOLATION, expectedErrors, "GetFiles call while warmstarting");
+						ExceptionHelp.GenerateException(this, "GetFiles", ReturnCodeRobAPI.ERR_PATH_ACCESS_VIOLATION, expectedErrors, "GetFiles call while warmstarting");
 					}
 					int itemsAvailable = 0;
 					int itemOffset = 0;
@@ -1576,7 +1576,7 @@ namespace DRAVEVIO.Robotics.Dcl
 					{
 						ReturnCodeRobAPI[] expectedErrors = new ReturnCodeRobAPI[]{ReturnCodeRobAPI.ERR_PATH_ACCESS_VIOLATION
 																		  };
-						ExceptionHelp.GenerateException(this, "CopyDirectory", (ReturnCodeRobAPI)ReturnCodeRobAPI.ERR_PATH_ACCESS_VIOLATION, expectedErrors, "CopyDirectory call while warmstarting");
+						ExceptionHelp.GenerateException(this, "CopyDirectory", ReturnCodeRobAPI.ERR_PATH_ACCESS_VIOLATION, expectedErrors, "CopyDirectory call while warmstarting");
 					}
 					int itemsAvailable = 0;
 					int itemOffset = 0;
