@@ -92,7 +92,7 @@ namespace DRAVEVIO.Robotics.Dcl
 		private bool _bConnected;
 		private System.Text.StringBuilder _currentDirectory;
 		private System.Text.StringBuilder _localDirectory;
-		private List<StorageDeviceInfo> li;
+		private List<StorageDeviceInfo> _storageDevices;
 
 		/// <summary>
 		/// DLL import Connect
@@ -497,8 +497,8 @@ namespace DRAVEVIO.Robotics.Dcl
 			string robRootDevice = string.Empty;
 			using(Controller ctrl = new Controller())
 			{
-				li = ctrl.GetStorageDevices();
-				foreach(StorageDeviceInfo sdi in li)
+				_storageDevices = ctrl.GetStorageDevices();
+				foreach(StorageDeviceInfo sdi in _storageDevices)
 				{
 					StorageDeviceType sdeviceType = sdi.Type;
 					if(sdeviceType == StorageDeviceType.RobotPatch)
@@ -704,12 +704,12 @@ namespace DRAVEVIO.Robotics.Dcl
 						}
 						else
 						{
-							int client=-1;
+							int hRes=-1;
 							int bDir = 0;
-							client = AdtDirectoryExists(_clientId, nominalPath, ref bDir);
-							if (client < 0)
+							hRes = AdtDirectoryExists(_clientId, nominalPath, ref bDir);
+							if (hRes < 0)
 							{
-								if (client != (int)ReturnCodeRobAPI.FILE_NOT_FOUND)
+								if (hRes != (int)ReturnCodeRobAPI.FILE_NOT_FOUND)
 								{
 									//unhandled
 									ReturnCodeRobAPI[] expectedErrors = new ReturnCodeRobAPI[]{
@@ -717,7 +717,7 @@ namespace DRAVEVIO.Robotics.Dcl
 																								  ReturnCodeRobAPI.ERR_PATH_ACCESS_VIOLATION,
 																								  ReturnCodeRobAPI.ERR_NO_SUCH_DEVICE
 									};
-									ExceptionHelp.GenerateException(this, "DirectoryExists", (ReturnCodeRobAPI)client, expectedErrors, GetLastError(_clientId,client));
+									ExceptionHelp.GenerateException(this, "DirectoryExists", (ReturnCodeRobAPI)hRes, expectedErrors, GetLastError(_clientId,hRes));
 								}
 							}
 							else
@@ -1586,10 +1586,10 @@ namespace DRAVEVIO.Robotics.Dcl
                         if ((hRes = AdtSearch(_clientId, path, ref items, ref itemsAvailable, ref itemOffset)) >= 0)
                         {
                             List<DclFileInfo> dfList = new List<DclFileInfo>(itemsAvailable);
-                            List<FileX> entries = new List<FileX>(itemsAvailable);
+                            List<FileEntry> entries = new List<FileEntry>(itemsAvailable);
                             if (itemsAvailable > 0)
                             {
-                                FileX entry;
+                                FileEntry entry;
                                 IntPtr nextItem = items;
                                 for (int ix = 0; ix < itemsAvailable; ix++)
                                 {
@@ -2182,7 +2182,7 @@ namespace DRAVEVIO.Robotics.Dcl
 
         public string ConvertFilePath(string path)
         {
-            string t = string.Empty;
+            string convertedPath = string.Empty;
             int hRes = 0;
             try
             {
@@ -2191,7 +2191,7 @@ namespace DRAVEVIO.Robotics.Dcl
                 {
                     if (retVal != IntPtr.Zero)
                     {
-                        t = Marshal.PtrToStringUni(retVal);
+                        convertedPath = Marshal.PtrToStringUni(retVal);
                         AdtFreeString(retVal);
                     }
                 }
@@ -2209,7 +2209,7 @@ namespace DRAVEVIO.Robotics.Dcl
                 ExceptionHelp.GenerateException(this, "ConvertFilePath", (ReturnCodeRobAPI)hRes, expectedErrors, GetLastError(_clientId,hRes));
             }
 
-            return t;
+            return convertedPath;
         }
 
         private static string _env_home = null;
@@ -2318,7 +2318,7 @@ namespace DRAVEVIO.Robotics.Dcl
             return fallback;
         }
 
-		private struct FileX
+		private struct FileEntry
 		{
             public string Name;
 			public FileType Type;
